@@ -165,11 +165,11 @@ namespace SdlReports.Reservations
                 {
                     Report.Row row = mBuilder.NewRow(-1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0, 0);
 
-                    // Columns 0 and 1 go through SQLObjectGetId, so the product name in column 1
-                    // is read as an ID before being shown.
+                    // Column 0, the reservation ID, goes through SQLObjectGetId, and column 1, the
+                    // room's name, is read as a string.
                     row.Cells.Add(mBuilder.NewCell(SBase.Utils.SQLObjectGetId(mRow[0]).ToString(), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                         ReportBuilder.HorizontalAlignment.Left));
-                    row.Cells.Add(mBuilder.NewCell(SBase.Utils.SQLObjectGetId(mRow[1]).ToString(), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
+                    row.Cells.Add(mBuilder.NewCell(SBase.Utils.SQLObjectGetString(mRow[1]), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                         ReportBuilder.HorizontalAlignment.Left));
                     row.Cells.Add(mBuilder.NewCell(SBase.Utils.SQLObjectGetString(mRow[2]), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                         ReportBuilder.HorizontalAlignment.Left));
@@ -212,12 +212,12 @@ namespace SdlReports.Reservations
                     Decimal mCurrCondiChar = SBase.Utils.SQLObjectGetDecimal(mRow[13]);
                     if (mInclConfRes)
                     {
-                        // When conference charges are included, the accommodation charge is added
-                        // twice to the denominator through mAccCharge plus mCurrDailyCharge.
-                        // Example: accom 1000, conference 200, payment -600 gives 600 / 2200,
-                        // about 0.27. mAccCharge is declared outside the loop, so when the flag is
-                        // false it stays 0 for every row.
-                        mAccCharge = SBase.Utils.SQLObjectGetDecimal(mRow[12]) + SBase.Utils.SQLObjectGetDecimal(mRow[13]);
+                        // When conference charges are included, they are added to the accommodation
+                        // charge in the denominator through mAccCharge plus mCurrDailyCharge.
+                        // Example: accom 1000, conference 200, payment -600 gives 600 / 1200, 0.5.
+                        // mAccCharge is declared outside the loop, so when the flag is false it
+                        // stays 0 for every row.
+                        mAccCharge = mCurrCondiChar;
                     }
                   
                     // Payments are stored with the opposite sign to charges, so the ratio is
