@@ -233,9 +233,8 @@ namespace SdlReports.Reservations
                                                ReportBuilder.HorizontalAlignment.Left));                    
 
                     mSubtotalAccom += SBase.Utils.SQLObjectGetDecimal(mRow[12]);
-                    // The conference subtotal accumulates even when mInclConfRes is false, and it
-                    // feeds the totals percentage.
-                    mSubtotalConf += SBase.Utils.SQLObjectGetDecimal(mRow[13]);
+                    // The conference subtotal accumulates only with mInclConfRes, as the rows count it.
+                    mSubtotalConf += mInclConfRes ? SBase.Utils.SQLObjectGetDecimal(mRow[13]) : 0;
                     mSubtotalPayment += SBase.Utils.SQLObjectGetDecimal(mRow[14]);                    
 
                     ret.Add(row);
@@ -282,9 +281,8 @@ namespace SdlReports.Reservations
                 mTotalRow.Cells.Add(mBuilder.NewCell(mSubtotalPayment.ToString(SdlCache.ActiveVenue.CurrencySymbol + " #,##0.00"), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                     ReportBuilder.HorizontalAlignment.Right));               
 
-                // The totals percentage divides by conference plus accommodation, even when the
-                // conference column is hidden, so it can differ from the row formula above.
-                // Example: accom 1000, conference 200, payments -600 give 0.5.
+                // The totals percentage divides by accommodation plus, with mInclConfRes, conference,
+                // as the rows do. Example: accom 1000, conference 200, payments -600 give 0.5.
                 mSubtotalPercentage = (mSubtotalConf + mSubtotalAccom) == 0 ? 0 : (mSubtotalPayment / (mSubtotalConf + mSubtotalAccom)) * -1;
                 // The totals row has no Remarks cell, so it holds one cell fewer than the data
                 // rows.

@@ -77,7 +77,7 @@ namespace SdlReports.Tests
 
             Assert.DoesNotContain(section.Columns, c => c.Header == "Conference Charge");
             Assert.Equal(new[] { "$ 1,000.00", "-$ 600.00", "0.6", "Sea view" }, Texts(rows[0]).Skip(12));
-            Assert.Equal(new[] { "$ 1,000.00", "-$ 600.00", "0.5" }, Texts(rows[1]).Skip(12));
+            Assert.Equal(new[] { "$ 1,000.00", "-$ 600.00", "0.6" }, Texts(rows[1]).Skip(12));
         }
 
         [Fact]
