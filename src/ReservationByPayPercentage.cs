@@ -91,8 +91,8 @@ namespace SdlReports.Reservations
            Decimal mSubtotalConf = 0;
            Decimal mSubtotalPayment = 0;
            Decimal mSubtotalPercentage = 0;
-           Decimal mCurrDailyCharge = 0;
-           Decimal mAccCharge = 0;
+           Decimal mCurrAccomCharge = 0;
+           Decimal mInclConfCharge = 0;
 
            List<Report.Row> ret = new List<Report.Row>();
 
@@ -208,16 +208,16 @@ namespace SdlReports.Reservations
 
                     //CALCULATE PAYMENT PERCENTAGE
                     Decimal mAmountReceived = SBase.Utils.SQLObjectGetDecimal(mRow[14]);
-                    mCurrDailyCharge = SBase.Utils.SQLObjectGetDecimal(mRow[12]);
-                    Decimal mCurrCondiChar = SBase.Utils.SQLObjectGetDecimal(mRow[13]);
+                    mCurrAccomCharge = SBase.Utils.SQLObjectGetDecimal(mRow[12]);
+                    Decimal mCurrConfCharge = SBase.Utils.SQLObjectGetDecimal(mRow[13]);
                     if (mInclConfRes)
                     {
                         // When conference charges are included, they are added to the accommodation
-                        // charge in the denominator through mAccCharge plus mCurrDailyCharge.
+                        // charge in the denominator through mInclConfCharge plus mCurrAccomCharge.
                         // Example: accom 1000, conference 200, payment -600 gives 600 / 1200, 0.5.
-                        // mAccCharge is declared outside the loop, so when the flag is false it
+                        // mInclConfCharge is declared outside the loop, so when the flag is false it
                         // stays 0 for every row.
-                        mAccCharge = mCurrCondiChar;
+                        mInclConfCharge = mCurrConfCharge;
                     }
                   
                     // Payments are stored with the opposite sign to charges, so the ratio is
@@ -225,7 +225,7 @@ namespace SdlReports.Reservations
                     // give 0.25. A zero denominator yields 0 rather than a divide-by-zero. The
                     // result is a fraction rather than a value out of 100, and it is printed
                     // without rounding.
-                    decimal mPercentage = (mAccCharge + mCurrDailyCharge) == 0 ? 0 : (mAmountReceived / (mAccCharge + mCurrDailyCharge)) * -1;
+                    decimal mPercentage = (mInclConfCharge + mCurrAccomCharge) == 0 ? 0 : (mAmountReceived / (mInclConfCharge + mCurrAccomCharge)) * -1;
 
                     row.Cells.Add(mBuilder.NewCell(mPercentage.ToString(), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                                            ReportBuilder.HorizontalAlignment.Right));
