@@ -207,7 +207,6 @@ namespace SdlReports.Reservations
                         ReportBuilder.HorizontalAlignment.Right));
 
                     //CALCULATE PAYMENT PERCENTAGE
-                    Decimal mAmountReceived = SBase.Utils.SQLObjectGetDecimal(mRow[14]);
                     mCurrAccomCharge = SBase.Utils.SQLObjectGetDecimal(mRow[12]);
                     Decimal mCurrConfCharge = SBase.Utils.SQLObjectGetDecimal(mRow[13]);
                     if (mInclConfRes)
@@ -225,7 +224,7 @@ namespace SdlReports.Reservations
                     // give 0.25. A zero denominator yields 0 rather than a divide-by-zero. The
                     // result is a fraction rather than a value out of 100, and it is printed
                     // without rounding.
-                    decimal mPercentage = (mInclConfCharge + mCurrAccomCharge) == 0 ? 0 : (mAmountReceived / (mInclConfCharge + mCurrAccomCharge)) * -1;
+                    decimal mPercentage = (mInclConfCharge + mCurrAccomCharge) == 0 ? 0 : (mPaymentAmount / (mInclConfCharge + mCurrAccomCharge)) * -1;
 
                     row.Cells.Add(mBuilder.NewCell(mPercentage.ToString(), -1, (Report.EntityTypeEnum)(-1), false, false, "", "", 0,
                                            ReportBuilder.HorizontalAlignment.Right));
